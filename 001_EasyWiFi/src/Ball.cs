@@ -1167,7 +1167,7 @@ public partial class Ball : Photon.MonoBehaviour
         else
             transform.position = new Vector3(GoaliePlayer.GetComponent<GoalKeeper>().initial_Position.x + 2f, GoaliePlayer.transform.position.y, GoaliePlayer.transform.position.z + 0f);
 
-        if(GoaliePlayer.GetComponent<GoalKeeper>().GetState() == GoalKeeper.GoalKeeper_State.IDLE || GoaliePlayer.GetComponent<GoalKeeper>().GetState() == GoalKeeper.GoalKeeper_State.GO_ORIGIN_GOALKEEPER)
+        if(GoaliePlayer.GetComponent<GoalKeeper>().GetState() == GoalKeeper.GoalKeeper_State.RESTING || GoaliePlayer.GetComponent<GoalKeeper>().GetState() == GoalKeeper.GoalKeeper_State.GO_ORIGIN_GOALKEEPER)
           GoaliePlayer.GetComponent<GoalKeeper>().SetState(GoalKeeper.GoalKeeper_State.STOLE_BALL);
     }
 
@@ -1435,7 +1435,7 @@ public partial class Ball : Photon.MonoBehaviour
 
                         // Se fuerza la aparición del portero. Teniendo en cuenta que bien puede aparecer corriendo o en la porteria
                         // En este caso mejor le mostramos corriendo a por el Ball
-                        if(GoaliePlayer.GetComponent<GoalKeeper>().GetState() == GoalKeeper.GoalKeeper_State.IDLE || GoaliePlayer.GetComponent<GoalKeeper>().GetState() == GoalKeeper.GoalKeeper_State.GO_ORIGIN_GOALKEEPER)
+                        if(GoaliePlayer.GetComponent<GoalKeeper>().GetState() == GoalKeeper.GoalKeeper_State.RESTING || GoaliePlayer.GetComponent<GoalKeeper>().GetState() == GoalKeeper.GoalKeeper_State.GO_ORIGIN_GOALKEEPER)
                             GoaliePlayer.GetComponent<GoalKeeper>().SetState(GoalKeeper.GoalKeeper_State.STOLE_BALL);
                     }
                 }
@@ -1576,7 +1576,7 @@ public partial class Ball : Photon.MonoBehaviour
 
             if (coll.gameObject.tag == "PlayerTeam1")
                 TeamWhichLastTouchedBallBeforeItWentIntoOut = TeamOption.team1;
-            else if (coll.gameObject.tag == "OpponentTeam")
+            else if (coll.gameObject.tag == "OponentTeam")
                 TeamWhichLastTouchedBallBeforeItWentIntoOut = TeamOption.team2;
             else if (coll.gameObject.tag == "GoalKeeper")
                 TeamWhichLastTouchedBallBeforeItWentIntoOut = TeamOption.team1;

@@ -392,7 +392,7 @@ public class ExampleShopController : MonoBehaviour
 			
 		}		
 		if(p!=null){
-			
+			appStorePurchaseInProgress = true;
 			unityStoreListener.PurchaseProductById(p.definition.id);
 
 
