@@ -10,13 +10,19 @@ public class Spriteskinner : MonoBehaviour {
 	public bool imASubSkinner;
 	public TeamUIHeadSkinController teamUIHeadSkinController;
 
-	public void InitSkinning () {
-		Spriteskinner teamSkinner = null;
-		if (gameObject.layer == 13)
-			teamSkinner = TeamColorsStore.instance.team1Skinner;
-		else if (gameObject.layer == 14)
-			teamSkinner = TeamColorsStore.instance.team2Skinner;
+	/// <summary>
+	/// The current team's skinner for a player's layer: 13 team 1, 14 team 2
+	/// </summary>
+	public static Spriteskinner TeamSkinnerFor (GameObject player) {
+		if (player.layer == 13)
+			return TeamColorsStore.instance.team1Skinner;
+		if (player.layer == 14)
+			return TeamColorsStore.instance.team2Skinner;
+		return null;
+	}
 
+	public void InitSkinning () {
+		Spriteskinner teamSkinner = TeamSkinnerFor(gameObject);
 		if (teamSkinner == null)
 			return;
 

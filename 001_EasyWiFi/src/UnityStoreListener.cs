@@ -51,12 +51,7 @@ public class UnityStoreListener : MonoBehaviour, IStoreListener
 
 	public void TriggeriOSAppleTVMacAppStoreRestorePurchases () {
 		m_StoreExtensionProvider.GetExtension<IAppleExtensions> ().RestoreTransactions ((bool result) => {
-			if (result) {
-				// The restored products come through ProcessPurchase; the menu takes input again.
-				menuControllerSettingsMenu.coreGame.ShowOverlayMessage ("Purchases restored.", true);
-				menuControllerSettingsMenu.SetVisible (true);
-				menuControllerSettingsMenu.appStoreRestorePurchasesInProgress = false;
-			} else {
+			if (!result) {
 				menuControllerSettingsMenu.restoreTransactionsFailedEvent ("restore failed");
 			}
 		});

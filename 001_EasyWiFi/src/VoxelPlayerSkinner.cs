@@ -9,12 +9,7 @@ public class VoxelPlayerSkinner : MonoBehaviour {
 	public SkinViaMeshColors skinViaMeshColors;
 
 	public void InitSkinning () {
-		Spriteskinner teamSkinner = null;
-		if (gameObject.layer == 13)
-			teamSkinner = TeamColorsStore.instance.team1Skinner;
-		else if (gameObject.layer == 14)
-			teamSkinner = TeamColorsStore.instance.team2Skinner;
-
+		Spriteskinner teamSkinner = Spriteskinner.TeamSkinnerFor(gameObject);
 		if (teamSkinner == null)
 			return;
 

@@ -6,7 +6,8 @@ namespace Heyzap {
 		}
 	}
 
-	public static class HZInterstitialAd {
+	// One ad kind: its listener and whether an ad was fetched (kept apart for each kind T).
+	public class AdStandIn<T> {
 		public delegate void AdDisplayListener (string state, string tag);
 		static AdDisplayListener listener;
 		static bool available;
@@ -18,15 +19,9 @@ namespace Heyzap {
 		static void Tell (string state) { if (listener != null) listener (state, "default"); }
 	}
 
-	public static class HZVideoAd {
-		public delegate void AdDisplayListener (string state, string tag);
-		static AdDisplayListener listener;
-		static bool available;
+	public class HZInterstitialAd : AdStandIn<HZInterstitialAd> {
+	}
 
-		public static void SetDisplayListener (AdDisplayListener l) { listener = l; }
-		public static void Fetch () { available = true; Tell ("available"); }
-		public static bool IsAvailable () { return available; }
-		public static void Show () { available = false; Tell ("show"); Tell ("hide"); }
-		static void Tell (string state) { if (listener != null) listener (state, "default"); }
+	public class HZVideoAd : AdStandIn<HZVideoAd> {
 	}
 }
