@@ -119,22 +119,22 @@ public static class SceneGame {
 		ball.sprintOnscreenButton = Add<TCKButton> ("SprintButton", touch);
 		Add<Joystick_Script> ("Joystick", touch).tag = "joystick";
 
-		// Goals, keepers and their areas (team 1 defends x -20, team 2 x +20)
-		core.GoalieTeam1 = Keeper ("Keeper1", -18.5f, 13, "GoalKeeper", core, ball, heads);
-		core.GoalieTeam2 = Keeper ("Keeper2", 18.5f, 14, "GoalKeeper_Opponent", core, ball, heads);
-		core.GoalieTeam1.goal = GoalAt ("GoalTeam1", -21, TeamOption.team2, ball);
-		core.GoalieTeam2.goal = GoalAt ("GoalTeam2", 21, TeamOption.team1, ball);
-		At (Make ("AreaTeam1", null), -18.5f, 0, 7.3f).AddComponent<Area> ().goalkeeper = core.GoalieTeam1;
-		At (Make ("AreaTeam2", null), 18.5f, 0, 7.3f).AddComponent<Area> ().goalkeeper = core.GoalieTeam2;
+		// Goals, keepers and their areas (team 1 defends x +20, team 2 x -20: Ball's goal kicks and misses say so)
+		core.GoalieTeam1 = Keeper ("Keeper1", 18.5f, 13, "GoalKeeper", core, ball, heads);
+		core.GoalieTeam2 = Keeper ("Keeper2", -18.5f, 14, "GoalKeeper_Opponent", core, ball, heads);
+		core.GoalieTeam1.goal = GoalAt ("GoalTeam1", 21, TeamOption.team2, ball);
+		core.GoalieTeam2.goal = GoalAt ("GoalTeam2", -21, TeamOption.team1, ball);
+		At (Make ("AreaTeam1", null), 18.5f, 0, 7.3f).AddComponent<Area> ().goalkeeper = core.GoalieTeam1;
+		At (Make ("AreaTeam2", null), -18.5f, 0, 7.3f).AddComponent<Area> ().goalkeeper = core.GoalieTeam2;
 
 		// Footprint prefabs (kept out of sight) and the players, two a team, each team with its commands bubble
 		Transform prefabs = At (Make ("Prefabs", null), 0, -100, 0).transform;
 		GameObject printR = Make ("FootprintR", prefabs), printL = Make ("FootprintL", prefabs);
 		AudioClip[] steps = { new AudioClip { name = "step1", length = 0.2f }, new AudioClip { name = "step2", length = 0.2f } };
-		core.playersLocal = new[] { GamePlayer ("Player1", -3, 7.3f, 13, "PlayerTeam1", heads, printR, printL, steps),
-			GamePlayer ("Player2", -8, 3, 13, "PlayerTeam1", heads, printR, printL, steps) };
-		core.playersVisit = new[] { GamePlayer ("Player3", 3, 7.3f, 14, "OponentTeam", heads, printR, printL, steps),
-			GamePlayer ("Player4", 8, 11, 14, "OponentTeam", heads, printR, printL, steps) };
+		core.playersLocal = new[] { GamePlayer ("Player1", 3, 7.3f, 13, "PlayerTeam1", heads, printR, printL, steps),
+			GamePlayer ("Player2", 8, 3, 13, "PlayerTeam1", heads, printR, printL, steps) };
+		core.playersVisit = new[] { GamePlayer ("Player3", -3, 7.3f, 14, "OponentTeam", heads, printR, printL, steps),
+			GamePlayer ("Player4", -8, 11, 14, "OponentTeam", heads, printR, printL, steps) };
 		core.playersLocal[0].isPlayerControlled = true;
 		TeamUI ("TeamCommandsTeam1", core.playersLocal);
 		TeamUI ("TeamCommandsTeam2", core.playersVisit);
@@ -259,6 +259,8 @@ public static class SceneGame {
 		GameObject go = At (Make (name, null, typeof(CapsuleCollider)), x, 0, 7.3f);
 		go.layer = layer;
 		go.tag = tag;
+		// facing the field (he judges "in front" in his own frame)
+		go.transform.LookAt (new Vector3 (0, 0, 7.3f));
 		Rigidbody body = go.AddComponent<Rigidbody> ();
 		body.isKinematic = true;
 		go.AddComponent<AudioSource> ();

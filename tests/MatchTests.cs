@@ -13,10 +13,10 @@ public class MatchTests {
 		Run ("frames 30");
 		Assert.Equal ("Player1", Get ("Ball", "Ball", "inputPlayer"));
 		Assert.Equal ("Player3", Get ("Ball", "Ball", "inputOponent"));
-		Assert.Equal ("3 0.1 7.3", Get ("BlobTeam2", "Transform", "position"));
+		Assert.Equal ("-3 0.1 7.3", Get ("BlobTeam2", "Transform", "position"));
 
 		// into team 1's goal: team 2 scores, team 1's keeper goes red in the face
-		Run ("set Ball Transform position -19.6 " + floorY + " 7.3", "frames 1");
+		Run ("set Ball Transform position 19.6 " + floorY + " 7.3", "frames 1");
 		Assert.Equal ("1", Get ("CoreGame", "CoreGame", "score_visiting"));
 		Assert.Equal ("0", Get ("CoreGame", "CoreGame", "score_local"));
 		Assert.Equal ("GOAL", Get ("CoreGame", "CoreGame", "state"));
@@ -24,7 +24,7 @@ public class MatchTests {
 		Run ("frames 101");
 		Assert.Equal ("PREPARE_TO_KICK_OFF", Get ("CoreGame", "CoreGame", "state"));
 		Assert.Equal ("0 " + floorY + " 7.3", Get ("Ball", "Transform", "position"));
-		Assert.Equal ("-3 0 7.3", Get ("Player1", "Transform", "position"));
+		Assert.Equal ("3 0 7.3", Get ("Player1", "Transform", "position"));
 		Run ("frames 52");
 		Assert.Equal ("PLAYING", Get ("CoreGame", "CoreGame", "state"));
 
@@ -42,9 +42,9 @@ public class MatchTests {
 	public void BallOverASideLineGivesTheThrowInToTheOtherTeamsNearestFreePlayer () {
 		Match ();
 		// team 1 touched it last (the match starts so): over the top line, team 2 throws in
-		Run ("set Ball Transform position 5 " + floorY + " 15", "frames 10");
+		Run ("set Ball Transform position -5 " + floorY + " 15", "frames 10");
 		Assert.Equal ("top", Get ("Ball", "Ball", "currentBallOutOfFieldSide"));
-		Assert.Equal ("5 0.2486358 15.1", Get ("Ball", "Ball", "throwInPosition"));
+		Assert.Equal ("-5 0.2486358 15.1", Get ("Ball", "Ball", "throwInPosition"));
 		Assert.Equal ("THROW_IN", Get ("Player4", "Player", "state"));
 		Assert.Equal ("IDLE", Get ("Player3", "Player", "state"));
 		Assert.Equal ("true", Get ("Ball", "Ball", "executingGetBallBackInField"));
@@ -52,21 +52,21 @@ public class MatchTests {
 		// team 2 last: over the bottom line, team 1's free player (not the human one) throws in
 		Match ();
 		Run ("set Ball Ball TeamWhichLastTouchedBallBeforeItWentIntoOut team2",
-			"set Ball Transform position -18 " + floorY + " -2", "frames 10");
+			"set Ball Transform position 18 " + floorY + " -2", "frames 10");
 		Assert.Equal ("bottom", Get ("Ball", "Ball", "currentBallOutOfFieldSide"));
-		Assert.Equal ("-17 0.2486358 -1", Get ("Ball", "Ball", "throwInPosition"));
+		Assert.Equal ("17 0.2486358 -1", Get ("Ball", "Ball", "throwInPosition"));
 		Assert.Equal ("THROW_IN", Get ("Player2", "Player", "state"));
 		Assert.Equal ("IDLE", Get ("Player1", "Player", "state"));
 	}
 
 	[Fact]
 	public void BallOverAnEndLineGivesACornerOrAGoalKick () {
-		// team 1 puts it over its own end line: corner for team 2 at the nearer corner
+		// team 1 (defending +x) puts it wide of team 2's goal: corner for team 2 at the nearer corner
 		Match ();
 		Run ("set Ball Transform position -21 " + floorY + " 3", "frames 20");
 		Assert.Equal ("left", Get ("Ball", "Ball", "currentBallOutOfFieldSide"));
 		Assert.Equal ("-20 0.2486358 0", Get ("Ball", "Ball", "cornerKickPosition"));
-		Assert.Equal ("CORNER_KICK", Get ("Player3", "Player", "state"));
+		Assert.Equal ("CORNER_KICK", Get ("Player4", "Player", "state"));
 
 		Match ();
 		Run ("set Ball Ball TeamWhichLastTouchedBallBeforeItWentIntoOut team2",
@@ -74,11 +74,13 @@ public class MatchTests {
 		Assert.Equal ("20 0.2486358 14.6", Get ("Ball", "Ball", "cornerKickPosition"));
 		Assert.Equal ("CORNER_KICK", Get ("Player2", "Player", "state"));
 
-		// over the other end line: the last toucher's keeper takes it, the ball 2 units beside him
+		// over its own end line: its keeper takes it, the ball 2 units in front of him, in the field
 		Match ();
 		Run ("set Ball Transform position 21 " + floorY + " 3", "frames 20");
 		Assert.Equal ("right", Get ("Ball", "Ball", "currentBallOutOfFieldSide"));
 		Assert.Equal ("Keeper1", Get ("Ball", "Ball", "owner"));
+		Assert.Equal ("16.5 " + floorY + " 7.3", Get ("Ball", "Transform", "position"));
+		Assert.Equal ("false", Get ("Ball", "Ball", "ballMovedOutOfField"));
 		Assert.Equal ("STOLE_BALL", Get ("Keeper1", "GoalKeeper", "state"));
 		Assert.Equal ("IDLE", Get ("Player4", "Player", "state"));
 
@@ -97,18 +99,18 @@ public class MatchTests {
 		string[] effectObjects = { "BallEffectBurning", "BallEffectElectrifying", "BallEffectIcing" };
 		for (int i = 0; i < effects.Length; i++) {
 			Match ();
-			Run ("call Player3Shield GameObject SetActive true", "set Ball Ball supershotDirection 1",
+			Run ("call Player3Shield GameObject SetActive true", "set Ball Ball supershotDirection -1",
 				"call Ball Ball SetState super " + effects[i], "frames 1");
 			Assert.Equal ("true", Get (effectObjects[i], "GameObject", "activeSelf"));
-			Run ("set Ball Transform position 3 1 7.3", "frames 1");
+			Run ("set Ball Transform position -3 1 7.3", "frames 1");
 			Assert.Equal (clips[i], Get ("Player3", "Animator", "state"));
 			Assert.Equal ("true", Get ("Player3", "Player", "fouled"));
 			Assert.Equal ("Player3", Get ("CoreGame", "CoreGame", "playerWhoTriggeredSuperShot"));
-			Assert.Equal ("-1", Get ("Ball", "Ball", "supershotDirection"));
+			Assert.Equal ("1", Get ("Ball", "Ball", "supershotDirection"));
 		}
 		// it flies back the way it came
 		Run ("frames 20");
-		Assert.True (Obj<Transform> ("Ball").position.x < 0);
+		Assert.True (Obj<Transform> ("Ball").position.x > 0);
 		// back to normal: the effect switches itself off
 		Run ("call Ball Ball SetState normal", "frames 1");
 		Assert.Equal ("false", Get ("BallEffectIcing", "GameObject", "activeSelf"));

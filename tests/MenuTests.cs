@@ -95,7 +95,7 @@ public class MenuTests {
 		Run ("press RightArrow", "frames 40");
 		Assert.Equal ("Snow Field", Get ("SceneryNameLabel", "Text", "text"));
 		Assert.Equal ("500 U", Get ("ShopSceneriesCoinPrice", "Text", "text"));
-		Assert.Equal ("$0.99", Get ("ShopSceneriesMoneyPrice", "Text", "text"));
+		Assert.Equal ("$" + 0.99f, Get ("ShopSceneriesMoneyPrice", "Text", "text"));
 		Assert.Equal ("Snow Field: ", Get ("ShopSceneriesName", "Text", "text"));
 		Run ("press RightArrow", "frames 40");
 		Assert.Equal ("Night Match", Get ("SceneryNameLabel", "Text", "text"));

@@ -492,11 +492,11 @@ public class GoalKeeper : MonoBehaviour {
 		GameObject[] oppTeamArr = null;
 		
 		if(gameObject.tag == "GoalKeeper"){
-			oppTeamArr = players;
-			oppTeam = "Team1";
-		}else{
 			oppTeamArr = oponents;
 			oppTeam = "Team2";
+		}else{
+			oppTeamArr = players;
+			oppTeam = "Team1";
 		}
 		
 		
