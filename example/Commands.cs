@@ -77,12 +77,6 @@ public static class Commands {
 	}
 
 	static object Target (string objName, string compName) {
-		if (objName == "static") {
-			foreach (Assembly a in new[] { typeof(CoreGame).Assembly, typeof(GameObject).Assembly }) {
-				foreach (Type ty in a.GetTypes ()) if (ty.Name == compName || ty.FullName == compName) return ty;
-			}
-			throw new Exception ("no type " + compName);
-		}
 		GameObject go = Scenes.Find (objName);
 		if (go == null) throw new Exception ("no object " + objName);
 		if (compName == "GameObject") return go;
@@ -99,7 +93,7 @@ public static class Commands {
 		string name = t[3];
 		object target = Target (t[1], t[2], ref name);
 		List<string> args = t.GetRange (4, t.Count - 4);
-		Type type = target as Type ?? target.GetType ();
+		Type type = target.GetType ();
 		foreach (MethodInfo m in type.GetMethods (All)) {
 			if (m.Name != name || m.IsGenericMethodDefinition) continue;
 			object[] values;
@@ -134,7 +128,7 @@ public static class Commands {
 
 	// Reads a field or property (public or private), gives its type and a setter.
 	static object Member (object target, string name, out Type type, out Action<object> setter) {
-		for (Type ty = target as Type ?? target.GetType (); ty != null; ty = ty.BaseType) {
+		for (Type ty = target.GetType (); ty != null; ty = ty.BaseType) {
 			FieldInfo f = ty.GetField (name, All | BindingFlags.DeclaredOnly);
 			if (f != null) {
 				type = f.FieldType;
@@ -149,7 +143,7 @@ public static class Commands {
 				return p.CanRead ? p.GetValue (on) : null;
 			}
 		}
-		throw new Exception ("no member " + name + " on " + (target as Type ?? target.GetType ()).Name);
+		throw new Exception ("no member " + name + " on " + (target.GetType ()).Name);
 	}
 
 	// Converts the words to the parameters; optional parameters may be left out.
@@ -238,7 +232,7 @@ public static class Commands {
 			return "[" + string.Join (", ", items) + "]";
 		}
 		string text = System.Convert.ToString (v, Inv);
-		if (text != v.GetType ().ToString () || v is Type) return text;
+		if (text != v.GetType ().ToString ()) return text;
 		// a plain data object: its fields, one level deep
 		List<string> fields = new List<string> ();
 		foreach (FieldInfo f in v.GetType ().GetFields (BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)) {
