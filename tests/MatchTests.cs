@@ -36,6 +36,15 @@ public class MatchTests {
 		Assert.Equal ("false", Get ("CoreGame", "CoreGame", "matchIsRunning"));
 		Assert.Equal ("TeamSelection", Get ("CoreGame", "CoreGame", "currentMenu"));
 		Assert.Equal (1, P31Prefs.getInt ("totalPlayedMatchesCount"));
+
+		// after the end a ball in a goal scores nothing; in the next match a goal counts again
+		Run ("set Ball Transform position 19.6 " + floorY + " 7.3", "frames 2");
+		Assert.Equal ("1", Get ("CoreGame", "CoreGame", "score_visiting"));
+		Assert.Equal ("PLAYING", Get ("CoreGame", "CoreGame", "state"));
+		Run ("frames 30", "press Return", "frames 30", "press Return", "frames 2",
+			"set Ball Transform position 19.6 " + floorY + " 7.3", "frames 1");
+		Assert.Equal ("1", Get ("CoreGame", "CoreGame", "score_visiting"));
+		Assert.Equal ("GOAL", Get ("CoreGame", "CoreGame", "state"));
 	}
 
 	[Fact]
