@@ -2,7 +2,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 // The host's lines: frames, keys, touches, the mouse, calls and fields by reflection, the phones.
@@ -94,10 +96,21 @@ public static class Commands {
 		object target = Target (t[1], t[2], ref name);
 		List<string> args = t.GetRange (4, t.Count - 4);
 		Type type = target.GetType ();
-		foreach (MethodInfo m in type.GetMethods (All)) {
+		// the target's own methods, then the game's extension methods that take it
+		List<MethodInfo> methods = new List<MethodInfo> (type.GetMethods (All));
+		foreach (Type ty in typeof(CoreGame).Assembly.GetTypes ()) {
+			if (ty.IsDefined (typeof(ExtensionAttribute), false)) methods.AddRange (ty.GetMethods (BindingFlags.Public | BindingFlags.Static));
+		}
+		foreach (MethodInfo m in methods) {
 			if (m.Name != name || m.IsGenericMethodDefinition) continue;
+			ParameterInfo[] ps = m.GetParameters ();
+			// the store's results come from the store alone
+			if (ps.Any (p => p.ParameterType.Namespace == "UnityEngine.Purchasing")) throw new Exception (name + " takes the store's answer: only the store calls it");
+			bool extension = m.IsDefined (typeof(ExtensionAttribute), false);
+			if (extension && !ps[0].ParameterType.IsInstanceOfType (target)) continue;
 			object[] values;
-			if (!Convert (m.GetParameters (), args, out values)) continue;
+			if (!Convert (ps.Skip (extension ? 1 : 0).ToArray (), args, out values)) continue;
+			if (extension) values = values.Prepend (target).ToArray ();
 			object result = m.Invoke (m.IsStatic ? null : target, values);
 			if (m.ReturnType != typeof(void)) Console.WriteLine (Show (result));
 			return;

@@ -271,6 +271,7 @@ public static class SceneGame {
 		foreach (string clip in new[] { "gk_throw_up", "gk_raise_ball", "gk_save", "gk_save_down", "gk_save_up" }) Clip (anim, clip, 0.8f, false);
 		GoalKeeper k = go.AddComponent<GoalKeeper> ();
 		k.Name = name;
+		k.distanceToJump = 5;
 		k.coreGame = core;
 		k.Ball = ball;
 		k.centro_campo = core.centerOfFieldTransform;

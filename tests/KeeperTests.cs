@@ -85,7 +85,7 @@ public class KeeperTests {
 		Match ();
 		Transform t = Obj<Transform> (keeper);
 		Vector3 start = t.position, right = t.right;
-		Run ("set Keeper1 GoalKeeper distanceToJump 5", "call Keeper1 Animation Play gk_clear_left_up", "call Keeper1 GoalKeeper SetState JUMP_LEFT", "frames 10");
+		Run ("call Keeper1 Animation Play gk_clear_left_up", "call Keeper1 GoalKeeper SetState JUMP_LEFT", "frames 10");
 		Assert.Equal ("true", Call ("CoreGame", "CoreGame", "CheckIfGKisFlying", keeper));
 		Assert.Equal ("0", Get (keeper, "CapsuleCollider", "direction"));
 		Assert.Equal ("anim_goalie_upwards", Get (keeper, "Animator", "state"));

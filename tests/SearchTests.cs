@@ -9,9 +9,10 @@ public class SearchTests {
 		Game ();
 		Transform player = Obj<Transform> ("Player1");
 		Assert.Same (player, player.Search ("Player1"));
-		Assert.Same (Obj<Transform> ("Player1ShieldHit"), player.Search ("Player1ShieldHit"));
+		// as the example's call line reaches it
+		Assert.Equal ("Player1ShieldHit", Call ("Player1", "Transform", "Search", "Player1ShieldHit"));
+		Assert.Equal ("null", Call ("Player1", "Transform", "Search", "Keeper1"));
 		Assert.Equal ("Keeper1", Obj<Transform> ("Keeper1").Search ("Bip001 R Hand").parent.name);
-		Assert.Null (player.Search ("Keeper1"));
 		// a deep match in an earlier branch wins over a shallow one in a later branch
 		Run ("set Player1Sweat GameObject name Player1ShortsSprite");
 		Assert.Equal ("Player1Shorts", player.Search ("Player1ShortsSprite").parent.name);

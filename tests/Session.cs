@@ -43,6 +43,11 @@ static class Session {
 		});
 	}
 
+	// What a line that the start must refuse prints
+	public static string Refused (string line) {
+		return Capture (() => Commands.Run (line), true);
+	}
+
 	// The value a get line prints
 	public static string Get (string obj, string comp, string member) {
 		string line = Run ("get " + obj + " " + comp + " " + member).TrimEnd ('\n', '\r');
@@ -59,14 +64,14 @@ static class Session {
 		return Scenes.Find (name).GetComponent<T> ();
 	}
 
-	static string Capture (Action run) {
+	static string Capture (Action run, bool refused = false) {
 		TextWriter was = Console.Out;
 		StringWriter w = new StringWriter ();
 		Console.SetOut (w);
 		try { run (); } finally { Console.SetOut (was); }
 		string s = w.ToString ();
 		Assert.DoesNotContain ("Exception", s);
-		Assert.DoesNotContain ("error: ", s);
+		if (!refused) Assert.DoesNotContain ("error: ", s);
 		return s;
 	}
 }

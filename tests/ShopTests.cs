@@ -145,6 +145,9 @@ public class ShopTests {
 		string o = Run ("call ShopSceneries ExampleShopController NoAds");
 		Assert.Contains ("purchaseFailedEvent: PaymentDeclined", o);
 		Assert.False (Blackbox.userGotIAPNoAds);
+		// the host cannot answer for the store
+		Assert.Contains ("error: ", Refused ("call ShopSceneries ExampleShopController purchaseSuccessfulEvent null"));
+		Assert.False (Blackbox.userGotIAPNoAds);
 		UnityEngine.Purchasing.UnityPurchasing.AnswerPaidForTests (true);
 		Run ("call ShopSceneries ExampleShopController NoAds");
 		Assert.True (Blackbox.userGotIAPNoAds);
