@@ -11,6 +11,10 @@ using UnityEngine;
 public static class Commands {
 	const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy;
 	static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
+	// The game's extension methods, looked up once
+	static readonly MethodInfo[] Extensions = typeof(CoreGame).Assembly.GetTypes ()
+		.Where (ty => ty.IsDefined (typeof(ExtensionAttribute), false))
+		.SelectMany (ty => ty.GetMethods (BindingFlags.Public | BindingFlags.Static)).ToArray ();
 
 	public static void Run (string line) {
 		List<string> t = Split (line);
@@ -97,11 +101,7 @@ public static class Commands {
 		List<string> args = t.GetRange (4, t.Count - 4);
 		Type type = target.GetType ();
 		// the target's own methods, then the game's extension methods that take it
-		List<MethodInfo> methods = new List<MethodInfo> (type.GetMethods (All));
-		foreach (Type ty in typeof(CoreGame).Assembly.GetTypes ()) {
-			if (ty.IsDefined (typeof(ExtensionAttribute), false)) methods.AddRange (ty.GetMethods (BindingFlags.Public | BindingFlags.Static));
-		}
-		foreach (MethodInfo m in methods) {
+		foreach (MethodInfo m in type.GetMethods (All).Concat (Extensions)) {
 			if (m.Name != name || m.IsGenericMethodDefinition) continue;
 			ParameterInfo[] ps = m.GetParameters ();
 			// the store's results come from the store alone
