@@ -64,6 +64,23 @@ public class PositionInFOVTests {
 		// a position offset is along the camera's axes
 		Run ("set " + fov + " position_offset 1 0 0", "frames 60");
 		Near (new Vector3 (1, 0, -20 + 2 * fit), Target ());
+
+		// a mesh turned inside the positioned object: its whole box is fitted (0.5 + 0.5 * sqrt 2 wide)
+		Game ();
+		Run ("call FOVTarget Transform SetParent FOVPositioner false", "set FOVTarget Transform localPosition 0 0 0",
+			"set FOVTarget Transform localEulerAngles 0 45 45", "set " + fov + " damping_ratio 1", "set " + fov + " gObject FOVPositioner", "frames 1");
+		Near (new Vector3 (0, 0, -20 + 1.7071068f * fit), Obj<Transform> ("FOVPositioner").position);
+	}
+
+	[Fact]
+	public void StartPoseIsTakenFromTheNewObjectTargetOrCamera () {
+		Game ();
+		Run ("frames 5", "set " + fov + " gObject SkinMesh");
+		Assert.Equal ("0 0 0", Get ("FOVPositioner", "PositionInFOV_backup", "position"));
+		Run ("set " + fov + " gObject FOVTarget", "frames 5", "set " + fov + " target_to_position camera");
+		Assert.Equal ("0 0 -20", Get ("FOVPositioner", "PositionInFOV_backup", "position"));
+		Run ("frames 5", "set " + fov + " camera_view MainCamera");
+		Assert.Equal ("0 12 -8", Get ("FOVPositioner", "PositionInFOV_backup", "position"));
 	}
 
 	[Fact]

@@ -37,11 +37,13 @@ public class PositionInFOV : MonoBehaviour {
 								 mesh = mf.mesh;
 							}
 							if (mesh != null) {
-								// Each mesh's local box corners go to world space and then into
-								// the target's local space, so go_bounds is measured in the
-								// target's frame, before its own scale.
-								go_bounds.Encapsulate (value.transform.InverseTransformPoint (mf.gameObject.transform.TransformPoint (mesh.bounds.max)));
-								go_bounds.Encapsulate (value.transform.InverseTransformPoint (mf.gameObject.transform.TransformPoint (mesh.bounds.min)));
+								// All eight of each mesh's local box corners go to world space and
+								// then into the target's local space, so go_bounds is measured in
+								// the target's frame, before its own scale.
+								Vector3 mn = mesh.bounds.min, mx = mesh.bounds.max;
+								for (int c = 0; c < 8; c++) {
+									go_bounds.Encapsulate (value.transform.InverseTransformPoint (mf.gameObject.transform.TransformPoint (new Vector3 ((c & 1) == 0 ? mn.x : mx.x, (c & 2) == 0 ? mn.y : mx.y, (c & 4) == 0 ? mn.z : mx.z))));
+								}
 							}
 						}
 					} else {
@@ -49,9 +51,9 @@ public class PositionInFOV : MonoBehaviour {
 					}
 				}
 			}
-			// The start pose is captured before the field changes. At that moment setStartState
-			// still reads the previous _gObject.
+			// The start pose is captured from the new object.
 			if (_gObject != value && value != null) {
+				this._gObject = value;
 				setStartState ();
 			}
 			this._gObject = value;
@@ -66,6 +68,7 @@ public class PositionInFOV : MonoBehaviour {
 		get { return _camera_view; }
 		set {  
 			if (_camera_view != value && value != null) {
+				this._camera_view = value;
 				setStartState ();
 			}
 			this._camera_view = value;
@@ -95,6 +98,7 @@ public class PositionInFOV : MonoBehaviour {
 	public targets target_to_position{
 		get{ return _target_to_position; }
 		set{ if (_target_to_position != value) {
+				this._target_to_position = value;
 				setStartState ();
 			}
 			this._target_to_position = value; }
@@ -592,9 +596,8 @@ public class PositionInFOV : MonoBehaviour {
 
 		switch (target_to_position) {
 			case targets.camera : 
-				// The camera is read from this GameObject, not from camera_view.
-				backup.position = this.GetComponent<Camera>().transform.position;
-				backup.rotation = this.GetComponent<Camera>().transform.rotation;
+				backup.position = camera_view.transform.position;
+				backup.rotation = camera_view.transform.rotation;
 				backup.scale = gObject.transform.localScale;
 				break;
 
