@@ -47,9 +47,10 @@ public class LooksTests {
 	[Fact]
 	public void PlayerSpritesSortByDepthAndCastShadows () {
 		Game ();
-		Run ("set Player1 Transform position -3 0 2", "set Player3 Transform position 3 0 4", "frames 1");
+		Run ("set Player1 Transform position -3 0 2", "set Player3 Transform position 3 0 4", "set Player2 Transform position 8 0 0", "frames 1");
 		Assert.Equal ("2300", Get ("Player1Sprite", "SpriteRenderer", "sortingOrder"));
 		Assert.Equal ("2100", Get ("Player3Sprite", "SpriteRenderer", "sortingOrder"));
+		Assert.Equal ("2500", Get ("Player2Sprite", "SpriteRenderer", "sortingOrder"));
 		// nearer the camera is drawn over: the order follows each move
 		Run ("set Player1 Transform position -3 0 5.5", "frames 1");
 		Assert.Equal ("1950", Get ("Player1Sprite", "SpriteRenderer", "sortingOrder"));

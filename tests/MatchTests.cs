@@ -70,28 +70,38 @@ public class MatchTests {
 
 	[Fact]
 	public void BallOverAnEndLineGivesACornerOrAGoalKick () {
-		// team 1 (defending +x) puts it wide of team 2's goal: corner for team 2 at the nearer corner
+		// team 1 (defending +x) puts it wide of team 2's goal: team 2's keeper takes it, the ball 2
+		// units in front of him, in the field
 		Match ();
 		Run ("set Ball Transform position -21 " + floorY + " 3", "frames 20");
 		Assert.Equal ("left", Get ("Ball", "Ball", "currentBallOutOfFieldSide"));
-		Assert.Equal ("-20 0.2486358 0", Get ("Ball", "Ball", "cornerKickPosition"));
-		Assert.Equal ("CORNER_KICK", Get ("Player4", "Player", "state"));
+		Assert.Equal ("Keeper2", Get ("Ball", "Ball", "owner"));
+		Assert.Equal ("-16.5 " + floorY + " 7.3", Get ("Ball", "Transform", "position"));
+		Assert.Equal ("false", Get ("Ball", "Ball", "ballMovedOutOfField"));
+		Assert.Equal ("STOLE_BALL", Get ("Keeper2", "GoalKeeper", "state"));
+		Assert.Equal ("IDLE", Get ("Player4", "Player", "state"));
 
 		Match ();
 		Run ("set Ball Ball TeamWhichLastTouchedBallBeforeItWentIntoOut team2",
 			"set Ball Transform position 21 " + floorY + " 12", "frames 20");
-		Assert.Equal ("20 0.2486358 14.6", Get ("Ball", "Ball", "cornerKickPosition"));
-		Assert.Equal ("CORNER_KICK", Get ("Player2", "Player", "state"));
+		Assert.Equal ("Keeper1", Get ("Ball", "Ball", "owner"));
+		Assert.Equal ("16.5 " + floorY + " 7.3", Get ("Ball", "Transform", "position"));
 
-		// over its own end line: its keeper takes it, the ball 2 units in front of him, in the field
+		// over its own end line: a corner for the other team at the nearer corner
 		Match ();
 		Run ("set Ball Transform position 21 " + floorY + " 3", "frames 20");
 		Assert.Equal ("right", Get ("Ball", "Ball", "currentBallOutOfFieldSide"));
-		Assert.Equal ("Keeper1", Get ("Ball", "Ball", "owner"));
-		Assert.Equal ("16.5 " + floorY + " 7.3", Get ("Ball", "Transform", "position"));
-		Assert.Equal ("false", Get ("Ball", "Ball", "ballMovedOutOfField"));
-		Assert.Equal ("STOLE_BALL", Get ("Keeper1", "GoalKeeper", "state"));
-		Assert.Equal ("IDLE", Get ("Player4", "Player", "state"));
+		Assert.Equal ("20 0.2486358 0", Get ("Ball", "Ball", "cornerKickPosition"));
+		Assert.Equal ("CORNER_KICK", Get ("Player3", "Player", "state"));
+		Assert.Equal ("null", Get ("Ball", "Ball", "owner"));
+
+		// a team 2 player's touch counts as team 2's
+		Match ();
+		Run ("set Ball Rigidbody isKinematic false", "set Ball Transform position -3 " + floorY + " 7.3", "frames 2");
+		Assert.Equal ("team2", Get ("Ball", "Ball", "TeamWhichLastTouchedBallBeforeItWentIntoOut"));
+		Run ("set Ball Transform position -21 " + floorY + " 12", "frames 20");
+		Assert.Equal ("-20 0.2486358 14.6", Get ("Ball", "Ball", "cornerKickPosition"));
+		Assert.Equal ("CORNER_KICK", Get ("Player2", "Player", "state"));
 
 		// a field that does not call the ball out (the moon) only stops at the stadium walls
 		Match ();

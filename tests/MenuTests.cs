@@ -108,6 +108,7 @@ public class MenuTests {
 		Assert.Equal ("1 0.9 0.6 1", Get ("BallLight", "Light", "color"));
 		Assert.Equal ("false", Get ("Keeper1SpaceHelmet", "GameObject", "activeSelf"));
 		Assert.Equal (2, P31Prefs.getInt ("SelectedSceneryIndex"));
+		Assert.Equal (2, P31Prefs.getInt ("Player"));
 		Assert.Equal ("false", Get ("SceneryView", "GameObject", "activeSelf"));
 		Assert.Equal ("IngameUI", Get ("CoreGame", "CoreGame", "currentMenu"));
 		Assert.Equal ("true", Get ("CoreGame", "CoreGame", "matchIsRunning"));
@@ -180,6 +181,9 @@ public class MenuTests {
 			"press Escape", "frames 30", "press Return", "frames 30");
 		Assert.Equal ("false", Get ("AllSceneriesButton", "GameObject", "activeSelf"));
 		Assert.Equal ("false", Get ("AllSceneriesAndNoAdsButton", "GameObject", "activeSelf"));
+		o = Run ("press DownArrow", "press Return", "frames 1");
+		Assert.DoesNotContain ("TriggerAppStorePurchase()", o);
+		Assert.Equal ("IngameUI", Get ("CoreGame", "CoreGame", "currentMenu"));
 	}
 
 	// Opens the settings (the game's own way there is not in these files)
@@ -255,6 +259,10 @@ public class MenuTests {
 		Assert.Equal ("-180 -56", Get (arrow, "RectTransform", "anchoredPosition"));
 		Run ("frames 5", "mouse 500 300 down", "mouse 530 300 move", "frames 6", "mouse 530 300 up");
 		Assert.Equal ("0", Get ("MenuSettings", "MenuControllerSettingsMenu", "currentRowIndex"));
+		// a finger left on the pad after the swipe moves no further
+		Run ("frames 5", "mouse 500 300 down", "mouse 470 300 move", "frames 30", "mouse 470 300 up");
+		Assert.Equal ("1", Get ("MenuSettings", "MenuControllerSettingsMenu", "currentRowIndex"));
+		Run ("frames 5", "mouse 500 300 down", "mouse 530 300 move", "frames 6", "mouse 530 300 up");
 
 		// only the remote's A button confirms
 		Run ("press Return", "frames 1");

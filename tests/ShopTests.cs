@@ -124,6 +124,10 @@ public class ShopTests {
 		Assert.Equal (2, P31Prefs.getInt ("selectedTeamNameTeam1"));
 		o = Run ("call TeamColorsStore TeamColorsStore IncreaseTeam2Index");
 		Assert.Contains ("nextTeam2.displayName:Brazil", o);
+		// team 2 picked by the player (tournament): that team plays and is saved by name
+		o = Run ("call TeamColorsStore TeamColorsStore SetTeam2ToIndex 1 true");
+		Assert.Contains ("team2.displayName:Germany", o);
+		Assert.Equal ("Germany", P31Prefs.getString ("selectedTeamNameTeam2"));
 
 		// team 2 by index in a VS match takes that very team
 		Run ("set CoreGame CoreGame currentGameMode \"VS Match\"");

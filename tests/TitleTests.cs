@@ -33,15 +33,17 @@ public class TitleTests {
 		Assert.Equal (0, Application.loadedLevel);
 		Assert.Equal ("Title", Get ("Title", "GameObject", "name"));
 
-		// the fade's end lets the game scene in, which fades in and starts on team selection
-		o = Run ("frames 105");
+		// the fade ends on black, which lets the game scene in; it fades in and starts on team selection
+		Run ("frames 45");
+		Assert.Equal (1f, Obj<UnityEngine.UI.Image> ("FaderImage").color.a);
+		o = Run ("frames 3");
 		Assert.Equal (1, Application.loadedLevel);
 		Assert.Contains ("MenuControllerTeamSelection.SetVisible(),shouldItBe:True", o);
 		Assert.Equal ("TeamSelection", Get ("CoreGame", "CoreGame", "currentMenu"));
 		Assert.Equal ("true", Get ("FaderCanvas", "GameObject", "activeSelf"));
-		Run ("frames 80");
+		Run ("frames 40");
 		Assert.Equal ("false", Get ("FaderCanvas", "GameObject", "activeSelf"));
-		Assert.True (Obj<UnityEngine.UI.Image> ("FaderImage").color.a < 0.1f);
+		Assert.Equal (0f, Obj<UnityEngine.UI.Image> ("FaderImage").color.a);
 	}
 
 	[Fact]
@@ -55,8 +57,8 @@ public class TitleTests {
 		Run ("frames 30", "touch 1", "frames 1", "touch 0");
 		Assert.Equal ("true", Get ("Title", "TitleIntroAnimController", "alreadyTriggeredSceneSwitch"));
 		Assert.Equal ("true", Get ("FaderCanvas", "GameObject", "activeSelf"));
-		// a later key does not restart it: the game is in 2 s after the first
-		Run ("frames 40", "press Return", "frames 66");
+		// a later key does not restart it: the game is in a little over a second after the first
+		Run ("frames 40", "press Return", "frames 20");
 		Assert.Equal (1, Application.loadedLevel);
 		Assert.Equal ("TeamSelection", Get ("CoreGame", "CoreGame", "currentMenu"));
 	}

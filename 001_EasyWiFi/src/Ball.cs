@@ -1349,7 +1349,8 @@ public partial class Ball : Photon.MonoBehaviour
                     bool missedGoal = false;
 
                     GameObject GoaliePlayer;
-                    if (TeamWhichLastTouchedBallBeforeItWentIntoOut == TeamOption.team1)
+                    //The goal kick goes to the keeper of the team which didn't touch the ball last
+                    if (TeamWhichLastTouchedBallBeforeItWentIntoOut == TeamOption.team2)
                     {
                         GoaliePlayer = coreGame.GoalieTeam1.gameObject;
                         if (currentBallOutOfFieldSide == BallOutOfFieldSide.left)

@@ -338,7 +338,7 @@ public class ExampleShopController : MonoBehaviour
 
 		}
 		
-		if (((isCountrySelector && m_ShopItems [currentSelectedCharacterIndex].lockState > 0) || (isCountrySelector && sceneriesController.sceneries [currentSelectedCharacterIndex].isUnlocked==true)) && currentPurchaseItemType==PurchaseItemType.Scenery)
+		if (((isCountrySelector && m_ShopItems [currentSelectedCharacterIndex].lockState > 0) || (isCountrySelector == false && sceneriesController.sceneries [currentSelectedCharacterIndex].isUnlocked==true)) && currentPurchaseItemType==PurchaseItemType.Scenery)
 		{//can select
 			
 			SelectCharacter ();

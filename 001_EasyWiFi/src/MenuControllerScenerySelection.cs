@@ -222,8 +222,8 @@ public class MenuControllerScenerySelection : MenuController {
 		}
 		if (downTriggered) {
 			
-			// Row 1 cannot be reached once all fields are owned, because its buttons are hidden.
-			if (Blackbox.userGotIAPAllSceneries==false) {
+			// Row 1 cannot be reached once all fields are owned or unlocked, because its buttons are hidden.
+			if (Blackbox.userGotIAPAllSceneries==false && SceneriesController.instance.areAllSceneriesUnlocked==false) {
 				if (currentRowIndex < 1) {
 					currentRowIndex++;
 				}

@@ -298,7 +298,7 @@ public class MenuControllerSettingsMenu : MenuController {
 						}
 					}
 					touchOffsetTime = Time.time;
-					motionDelta = Vector2.zero;
+					touchDelta = Vector2.zero;
 					prevFrameMousePos = Input.mousePosition;
 				}
 			}

@@ -111,8 +111,8 @@ public class SceneriesController : MonoBehaviour
 
     /// <summary>
     /// Only moves the stored selection index; nothing is applied here. Example with 4 sceneries and
-    /// a stored index of 3: 3+1 wraps to 0, and if 0 is locked it becomes 1. Only one locked entry
-    /// is stepped over; the entry after it is not checked.
+    /// a stored index of 3: 3+1 wraps to 0, and if 0 is locked it becomes 1. Every locked entry
+    /// is stepped over.
     /// </summary>
     public void ProgressScenery()
     {
@@ -123,7 +123,7 @@ public class SceneriesController : MonoBehaviour
         {
             targetIndex = 0;
         }
-        if (!sceneries[targetIndex].isUnlocked)
+        while (!sceneries[targetIndex].isUnlocked)
         {
             targetIndex++;
             if (targetIndex > sceneries.Count - 1)

@@ -71,21 +71,19 @@ public class ScreenFader : MonoBehaviour
                 //move current value towards target value
                 if (targetValue > currentValue)
                 {
-                    // Alpha moves 0.055 per step, with one step per fadeDuration/20. A 1 s fade
-                    // out from 0 takes 19 steps, about 0.95 s, and ends near 1.045; after that the
-                    // value swings around the target.
-                    currentValue += 0.055f;
+                    // Alpha moves 0.055 per step, with one step per fadeDuration/20, and stops on
+                    // the target. A 1 s fade out from 0 takes 19 steps, about 0.95 s.
+                    currentValue = Mathf.Min(currentValue + 0.055f, targetValue);
                 }
                 if (targetValue < currentValue)
                 {
-                    currentValue -= 0.055f;
+                    currentValue = Mathf.Max(currentValue - 0.055f, targetValue);
                 }
                 //reset timer
                 timer = 0;
             }
             imageToFade.color = new Color(imageToFade.color.r, imageToFade.color.g, imageToFade.color.b, currentValue);
-            // The steps rarely land exactly on the target, so the deadline of fadeDuration plus 1
-            // s usually ends the fade: 2 s for a fade out, 1.4 s for a fade in.
+            // The last step lands on the target; the deadline of fadeDuration plus 1 s is a fallback.
             if (Mathf.Abs(targetValue - currentValue) == 0 || 
                 Time.time > fadeStartTime+fadeDuration+1)
             {

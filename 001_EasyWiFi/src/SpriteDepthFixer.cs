@@ -5,9 +5,9 @@ public class SpriteDepthFixer : MonoBehaviour
     public SpriteRenderer targetSpriteRenderer;
     private int baseSortingDepth = 0;
     /// <summary>
-    /// Starts at 0, so a sprite placed exactly at z 0 keeps its original order until it moves.
+    /// Starts as NaN, which no z equals, so the order is computed on the first Update wherever the sprite is.
     /// </summary>
-    private float cachedZ = 0;
+    private float cachedZ = float.NaN;
 
 	void Start ()
     {

@@ -58,8 +58,9 @@ public class SwipeMenu3DController : MonoBehaviour {
 
     private void OnEnable()
     {
-        // Runs on every enable so that reopening the menu restores the saved choice.
-        SetInitialSelectedItem();
+        // Runs on every enable so that reopening the menu restores the saved choice. The first
+        // enable comes before Start has found swipeCtrl; Start restores it then.
+        if (swipeCtrl) SetInitialSelectedItem();
     }
 
     private void SetInitialSelectedItem()

@@ -172,8 +172,8 @@ public class TeamColorsStore : MonoBehaviour
 			tempInt = Prime31.P31Prefs.getInt ("selectedTeamNameTeam1");
 			
 		} else {
-			// The upper bound is exclusive, so this picks from 0 to teams.Count - 2.
-			tempInt = UnityEngine.Random.Range (0, teams.Count - 1);
+			// The upper bound is exclusive, so this picks from 0 to teams.Count - 1.
+			tempInt = UnityEngine.Random.Range (0, teams.Count);
 		}
 		
 		SetTeam1ToIndex (tempInt);
@@ -381,7 +381,7 @@ public class TeamColorsStore : MonoBehaviour
         if (isPlayerSelection)
         {
 
-            Prime31.P31Prefs.setInt("selectedTeamNameTeam2", indexTeam2);
+            Prime31.P31Prefs.setString("selectedTeamNameTeam2", team2.displayName);
             Prime31.P31Prefs.synchronize();
         }
         

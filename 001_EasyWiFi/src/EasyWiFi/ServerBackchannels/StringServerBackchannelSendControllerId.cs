@@ -26,6 +26,8 @@ namespace EasyWiFi.ServerBackchannels {
 		void OnEnable() {
 			// Connect up to the controller's connection changed event, to be informed
 			// of when a controller has connected or disconnected..
+			// Taken off first, so that enabling again does not add a second handler.
+			EasyWiFiController.On_ConnectionsChanged -= checkForNewConnections;
 			EasyWiFiController.On_ConnectionsChanged += checkForNewConnections;
 
 			// If we are enabled after the controllers have already connected,

@@ -311,6 +311,8 @@ namespace EasyWiFi.ServerControls
         /// </summary>
         void OnEnable()
 		{
+            // Taken off first, so that enabling again does not add a second handler.
+            EasyWiFiController.On_ConnectionsChanged -= checkForNewConnections;
             EasyWiFiController.On_ConnectionsChanged += checkForNewConnections;
 
             // Looks up clients only while a slot array is still empty and some client has already
@@ -449,10 +451,10 @@ namespace EasyWiFi.ServerControls
 			// Rechecks every control on any connection change, whatever player number the event
 			// carries.
 			EasyWiFiUtilities.checkForClient(control, (int)player, ref joystick, ref currentNumberControllers);
-			EasyWiFiUtilities.checkForClient(controlNameShoot, (int)player, ref buttonShoot, ref currentNumberControllers);
-			EasyWiFiUtilities.checkForClient(controlNameSprint, (int)player, ref buttonSprint, ref currentNumberControllers);
-			EasyWiFiUtilities.checkForClient(controlNamePass, (int)player, ref buttonPass, ref currentNumberControllers);
-			EasyWiFiUtilities.checkForClient(controlNamePause, (int)player, ref buttonPause, ref currentNumberControllers);
+			EasyWiFiUtilities.checkForClient(controlNameShoot, (int)player, ref buttonShoot, ref currentNumberControllersShoot);
+			EasyWiFiUtilities.checkForClient(controlNameSprint, (int)player, ref buttonSprint, ref currentNumberControllersSprint);
+			EasyWiFiUtilities.checkForClient(controlNamePass, (int)player, ref buttonPass, ref currentNumberControllersPass);
+			EasyWiFiUtilities.checkForClient(controlNamePause, (int)player, ref buttonPause, ref currentNumberControllersPause);
 		}
 	}
 }
