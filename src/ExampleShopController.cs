@@ -83,9 +83,9 @@ public class ExampleShopController : MonoBehaviour
 		}
 
 		// Updates the total money text.
-		if ((bool)m_MoneyText) {
+		if (m_MoneyText) {
 			
-			((Text)m_MoneyText.GetComponent<Text>()).text = (m_MoneyLeft + " COINS");
+			m_MoneyText.GetComponent<Text>().text = (m_MoneyLeft + " COINS");
 		}
 
 		for (int i = 0; i < m_ShopItems.Length; i++)
@@ -245,20 +245,20 @@ public class ExampleShopController : MonoBehaviour
 		if ((isCountrySelector && m_ShopItems [currentSelectedCharacterIndex].lockState < 1) || (isCountrySelector == false && sceneriesController.sceneries[currentSelectedCharacterIndex].isUnlocked==false))
 		{
 
-			((Text)m_CoinPriceText.GetComponent<Text>()).text = m_ShopItems[currentSelectedCharacterIndex].costToUnlock + " U";
+			m_CoinPriceText.GetComponent<Text>().text = m_ShopItems[currentSelectedCharacterIndex].costToUnlock + " U";
 
 			// use currency for ya price tag
 			if (m_MoneyPriceText != null && m_MoneyPriceText.GetComponent<Text>()!=null&&m_ShopItems[currentSelectedCharacterIndex] != null){
-				((Text)m_MoneyPriceText.GetComponent<Text>()).text = "$" + m_ShopItems[currentSelectedCharacterIndex].moneyCostToUnlock;
+				m_MoneyPriceText.GetComponent<Text>().text = "$" + m_ShopItems[currentSelectedCharacterIndex].moneyCostToUnlock;
 
 			}
 
 			if(isCountrySelector){
 				TeamColorsStore tcs = (TeamColorsStore)FindObjectOfType(typeof(TeamColorsStore));
 
-				((Text)m_NameText.GetComponent<Text>()).text = tcs.teams[currentSelectedCharacterIndex].displayName;
+				m_NameText.GetComponent<Text>().text = tcs.teams[currentSelectedCharacterIndex].displayName;
 			}else{
-				((Text)m_NameText.GetComponent<Text>()).text = m_ShopItems[currentSelectedCharacterIndex].m_Name;
+				m_NameText.GetComponent<Text>().text = m_ShopItems[currentSelectedCharacterIndex].m_Name;
 
 				if (priceLabel) {
 					priceLabel.text = string.Empty;
@@ -279,7 +279,7 @@ public class ExampleShopController : MonoBehaviour
 								string localizedPrice = result.metadata.localizedPriceString;
 								localizedPrice = localizedPrice.Replace("€", "> ");
 
-								((Text)m_NameText.GetComponent<Text>()).text = ((Text)m_NameText.GetComponent<Text>()).text + ": " + localizedPrice;
+								m_NameText.GetComponent<Text>().text = m_NameText.GetComponent<Text>().text + ": " + localizedPrice;
 							}
 
 						}
@@ -296,15 +296,15 @@ public class ExampleShopController : MonoBehaviour
 				}
 		} else if ((isCountrySelector && m_ShopItems [currentSelectedCharacterIndex].lockState > 0) || (isCountrySelector == false && sceneriesController.sceneries[currentSelectedCharacterIndex].isUnlocked==true)) {
 
-			((Text)m_CoinPriceText.GetComponent<Text>()).text = "Already Purchased!";
-			((Text)m_MoneyPriceText.GetComponent<Text>()).text = string.Empty;
+			m_CoinPriceText.GetComponent<Text>().text = "Already Purchased!";
+			m_MoneyPriceText.GetComponent<Text>().text = string.Empty;
 
 			if(isCountrySelector){
 				TeamColorsStore tcs = (TeamColorsStore)FindObjectOfType(typeof(TeamColorsStore));
 				
-				((Text)m_NameText.GetComponent<Text>()).text = tcs.teams[currentSelectedCharacterIndex].displayName;
+				m_NameText.GetComponent<Text>().text = tcs.teams[currentSelectedCharacterIndex].displayName;
 			}else{
-				((Text)m_NameText.GetComponent<Text>()).text = m_ShopItems[currentSelectedCharacterIndex].m_Name;
+				m_NameText.GetComponent<Text>().text = m_ShopItems[currentSelectedCharacterIndex].m_Name;
 
 			}
 		}
@@ -569,9 +569,9 @@ public class ExampleShopController : MonoBehaviour
 	void UpdateTotalMoney()
 	{
 		// Updates the total money count.
-		if ((bool)m_MoneyText) {
+		if (m_MoneyText) {
 			
-			((Text)m_MoneyText.GetComponent<Text>()).text = (m_MoneyLeft + " COINS");
+			m_MoneyText.GetComponent<Text>().text = (m_MoneyLeft + " COINS");
 		}
 	}
 	

@@ -349,9 +349,8 @@ public class SceneriesController : MonoBehaviour
 			}
         }
 
-        int storedSceneryIndex = targetIndex;
-        Debug.Log("picked scenery index; " + storedSceneryIndex);
-        Scenery result = currentScenery = sceneries[storedSceneryIndex];
+        Debug.Log("picked scenery index; " + targetIndex);
+        Scenery result = currentScenery = sceneries[targetIndex];
         // Only the low-detail container is switched on; high-detail containers stay off after this
         // call.
         if (result.sceneryContainerGOLowDetail != null)
@@ -383,7 +382,7 @@ public class SceneriesController : MonoBehaviour
 			// Written without synchronize, unlike the unlock methods.
 			P31Prefs.setInt("SelectedSceneryIndex", targetIndex);
         }
-        Debug.Log("scenery name:" + sceneries[storedSceneryIndex].displayName);
+        Debug.Log("scenery name:" + sceneries[targetIndex].displayName);
 
         // Called last so that costume changes see the new currentScenery.
         coreGame.ApplyPlayerCostumeChangesOnScenerySelected();

@@ -105,7 +105,7 @@ public class SnowFootPrintsWorldyCup : MonoBehaviour {
 			lastPrint = Time.time;
 
 			// Each print is destroyed after 3 s, so about 24 exist per player at most.
-			Destroy(feet, (float)decayRate);
+			Destroy(feet, decayRate);
 		}
 	}
 }

@@ -10,8 +10,8 @@ public class SpriteProgressBarController : MonoBehaviour
 
     private void OnEnable()
     {
-        this.barMaterial = base.GetComponent<Renderer>().material;
-        this.origFillValue = base.GetComponent<Renderer>().material.GetFloat("_Fill");
+        this.barMaterial = GetComponent<Renderer>().material;
+        this.origFillValue = GetComponent<Renderer>().material.GetFloat("_Fill");
     }
 
     private void OnDisable()
@@ -23,6 +23,6 @@ public class SpriteProgressBarController : MonoBehaviour
     public void SetValue(float newVal)
     {
         // Takes a percentage: 50 becomes a fill of 0.5, while 150 clamps to 1 and -10 to 0.
-        base.GetComponent<Renderer>().material.SetFloat("_Fill", Mathf.Clamp(newVal / 100f, 0f, 1f));
+        GetComponent<Renderer>().material.SetFloat("_Fill", Mathf.Clamp(newVal / 100f, 0f, 1f));
     }
 }

@@ -89,8 +89,7 @@ public class SwipeMenu3DController : MonoBehaviour {
     {
         // Rounds the smooth value and clamps it, so an overshooting swipe never indexes past
         // either end; for example, 2.6 gives 3.
-        int selectddIndex = Mathf.Clamp(Mathf.RoundToInt(swipeCtrl.smoothValue), 0, swipeCtrl.maxValue);
-        return selectddIndex;
+        return Mathf.Clamp(Mathf.RoundToInt(swipeCtrl.smoothValue), 0, swipeCtrl.maxValue);
 
     }
     public void SetSelectedIndex(int targetIndex)

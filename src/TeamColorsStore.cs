@@ -92,12 +92,11 @@ public class TeamColorsStore : MonoBehaviour
         {
             for (int i = 0; i < targetTeamPlayers.Length; i++)
             {
-                int j = i;
-                if (targetTeam.customSkinsForTeam != null && targetTeam.customSkinsForTeam.Count >= j + 1 && targetTeam.customSkinsForTeam[j] != null && targetTeam.customSkinsForTeam[j].headSprite != null)
+                if (targetTeam.customSkinsForTeam != null && targetTeam.customSkinsForTeam.Count >= i + 1 && targetTeam.customSkinsForTeam[i] != null && targetTeam.customSkinsForTeam[i].headSprite != null)
                 {
                     
                     for (int l=0;l<headSprites.Count;l++){
-                        if (headSprites[l] == targetTeam.customSkinsForTeam[j].headSprite)
+                        if (headSprites[l] == targetTeam.customSkinsForTeam[i].headSprite)
                         {
                             targetTeamPlayers[i].headSprites = headSprites;
                             targetTeamPlayers[i].SetHead(l);
