@@ -1103,16 +1103,16 @@ public partial class Ball : Photon.MonoBehaviour
         Player result = null;
 
         float minMag = 100000000; //Bigger that the field ofc...
-        for (int I = 0; I < myteamPlayers.Length; I++)
+        for (int i = 0; i < myteamPlayers.Length; i++)
         {
             //The person should not be fouled or be a player (so it's an NPC)
-            if (myteamPlayers[I].isPlayerControlled == false && myteamPlayers[I].fouled == false)
+            if (myteamPlayers[i].isPlayerControlled == false && myteamPlayers[i].fouled == false)
             {
-                float tempMag = (myteamPlayers[I].gameObject.transform.position - transform.position).magnitude;
+                float tempMag = (myteamPlayers[i].gameObject.transform.position - transform.position).magnitude;
                 if (tempMag < minMag)
                 {
                     minMag = tempMag;
-                    result = myteamPlayers[I];
+                    result = myteamPlayers[i];
                 }
             }
         }
@@ -1592,15 +1592,15 @@ public partial class Ball : Photon.MonoBehaviour
     [PunRPC]
     void SetAllPlayersBall()
     {
-       foreach (GameObject i in coreGame.players)
+       foreach (GameObject p in coreGame.players)
        {
            
-           i.GetComponent<Player>().Ball = this;
+           p.GetComponent<Player>().Ball = this;
        }
-       foreach (GameObject j in coreGame.oponents)
+       foreach (GameObject o in coreGame.oponents)
        {
            
-           j.GetComponent<Player>().Ball = this;
+           o.GetComponent<Player>().Ball = this;
        }
         coreGame.Ball = this;
         coreGame.GetComponent<MyCamera>().Ball = this;

@@ -1142,8 +1142,8 @@ public class GoalKeeper : MonoBehaviour {
     /// <summary>
     /// Above 0.5 the keeper runs, otherwise it walks. The sprite uses the walking clip either way.
     /// </summary>
-    private void SelectWalkOrPlay(float result) {
-        if (result > 0.5f) {
+    private void SelectWalkOrPlay(float acceleration) {
+        if (acceleration > 0.5f) {
             GetComponent<Animation>().Play("running");
             PlaySpriteAnimatorAnim("anim_walking");
         }

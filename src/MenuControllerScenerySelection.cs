@@ -174,8 +174,8 @@ public class MenuControllerScenerySelection : MenuController {
 		}
 	}
 
-	float timeSinceLastReactedToLeft;
-	float timeSinceLastReactedToRight;
+	float timeLastReactedToLeft;
+	float timeLastReactedToRight;
 	
 	public override void HandleInput (bool leftTriggered, bool rightTriggered, bool upTriggered, bool downTriggered, bool backTriggered, bool startTriggered, bool aTriggered, bool bTriggered, bool left, bool right, bool up, bool down,bool isByAppleRemote) {
 		if (Blackbox.isInuseAsJoypadMode == true) {
@@ -191,8 +191,8 @@ public class MenuControllerScenerySelection : MenuController {
 		// A fresh press reacts at once. A held direction repeats after 0.2 s, or 0.1 s on the TV
 		// remote: after reacting at t=3.0, the next repeat comes once t passes 3.2 (3.1 on the
 		// remote).
-		if (leftTriggered || (((isByAppleRemote && (Time.realtimeSinceStartup>timeSinceLastReactedToLeft+0.1f)) || Time.realtimeSinceStartup>timeSinceLastReactedToLeft+0.2f) && left)) {
-			timeSinceLastReactedToLeft = Time.realtimeSinceStartup;
+		if (leftTriggered || (((isByAppleRemote && (Time.realtimeSinceStartup>timeLastReactedToLeft+0.1f)) || Time.realtimeSinceStartup>timeLastReactedToLeft+0.2f) && left)) {
+			timeLastReactedToLeft = Time.realtimeSinceStartup;
 			// In row 0, sideways input also spins the carousel.
 			if (currentRowIndex == 0) {
 				swipeMenu3DController.SetPreviousItem ();
@@ -201,8 +201,8 @@ public class MenuControllerScenerySelection : MenuController {
 				currentColumnIndex--;
 			}
 		}
-		if (rightTriggered || (((isByAppleRemote && (Time.realtimeSinceStartup>timeSinceLastReactedToRight+0.1f)) || Time.realtimeSinceStartup>timeSinceLastReactedToRight+0.2f) && right)) {
-			timeSinceLastReactedToRight = Time.realtimeSinceStartup;
+		if (rightTriggered || (((isByAppleRemote && (Time.realtimeSinceStartup>timeLastReactedToRight+0.1f)) || Time.realtimeSinceStartup>timeLastReactedToRight+0.2f) && right)) {
+			timeLastReactedToRight = Time.realtimeSinceStartup;
 			if (currentRowIndex == 0) {
 				swipeMenu3DController.SetNextItem();
 			}

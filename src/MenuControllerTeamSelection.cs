@@ -29,8 +29,8 @@ public class MenuControllerTeamSelection : MenuController {
 		}
 	}
 	
-	float timeSinceLastReactedToLeft;
-	float timeSinceLastReactedToRight;
+	float timeLastReactedToLeft;
+	float timeLastReactedToRight;
 	
 	public override void HandleInput (bool leftTriggered, bool rightTriggered, bool upTriggered, bool downTriggered, bool backTriggered, bool startTriggered, bool aTriggered, bool bTriggered, bool left, bool right, bool up, bool down,bool isByAppleRemote) {
 		if (Blackbox.isInuseAsJoypadMode == true) {
@@ -40,13 +40,13 @@ public class MenuControllerTeamSelection : MenuController {
 			InputDeviceInstructionsController.instance.ShowRemoteHoldSidewaysInstruction();
 		}
 		// Same repeat timing as the field menu: 0.2 s held, 0.1 s on the TV remote.
-		if (leftTriggered || (((isByAppleRemote && (Time.realtimeSinceStartup>timeSinceLastReactedToLeft+0.1f)) || Time.realtimeSinceStartup>timeSinceLastReactedToLeft+0.2f) && left)) {
-			timeSinceLastReactedToLeft = Time.realtimeSinceStartup;
+		if (leftTriggered || (((isByAppleRemote && (Time.realtimeSinceStartup>timeLastReactedToLeft+0.1f)) || Time.realtimeSinceStartup>timeLastReactedToLeft+0.2f) && left)) {
+			timeLastReactedToLeft = Time.realtimeSinceStartup;
 			
 			swipeMenu3DController.SetPreviousItem ();
 		}
-		if (rightTriggered || (((isByAppleRemote && (Time.realtimeSinceStartup>timeSinceLastReactedToRight+0.1f)) || Time.realtimeSinceStartup>timeSinceLastReactedToRight+0.2f) && right)) {
-			timeSinceLastReactedToRight = Time.realtimeSinceStartup;
+		if (rightTriggered || (((isByAppleRemote && (Time.realtimeSinceStartup>timeLastReactedToRight+0.1f)) || Time.realtimeSinceStartup>timeLastReactedToRight+0.2f) && right)) {
+			timeLastReactedToRight = Time.realtimeSinceStartup;
 			
 			swipeMenu3DController.SetNextItem();
 		}

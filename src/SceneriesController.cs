@@ -276,7 +276,7 @@ public class SceneriesController : MonoBehaviour
     /// Used to be based on scenery store ids, but are nto using them anymore;o
     /// </summary>
     /// <param name="productIdentifier"></param>
-    public void SetSceneryByBroductIdNum(string productIdentifier)
+    public void SetSceneryByProductIdNum(string productIdentifier)
     {
         Scenery result = sceneries[0];
         bool isFound = false;

@@ -71,7 +71,7 @@ public class SnowFootPrintsWorldyCup : MonoBehaviour {
 	/// </summary>
 	void FootPrints(){
 		//create the footprint at the character position, rotated like the character, alternating right and left, and play a random footstep sound
-		AudioClip t = footSounds[UnityEngine.Random.Range(0, footSounds.Length)];
+		AudioClip footSound = footSounds[UnityEngine.Random.Range(0, footSounds.Length)];
 
         // At most one print per footDelay (0.125 s, so 8 per second), and none while the position
         // is unchanged.
@@ -90,7 +90,7 @@ public class SnowFootPrintsWorldyCup : MonoBehaviour {
 
 				rightLeft = false;
 
-				GetComponent<AudioSource>().clip = t;
+				GetComponent<AudioSource>().clip = footSound;
 				GetComponent<AudioSource>().Play();			
 			} else {
 				feet = Instantiate(footprintL, transform.position + offset, reflected) as GameObject;
@@ -98,7 +98,7 @@ public class SnowFootPrintsWorldyCup : MonoBehaviour {
 
 				rightLeft = true;
 
-				GetComponent<AudioSource>().clip = t;
+				GetComponent<AudioSource>().clip = footSound;
 				GetComponent<AudioSource>().Play();	
 			}
 

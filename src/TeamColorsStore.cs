@@ -164,18 +164,18 @@ public class TeamColorsStore : MonoBehaviour
     
 	public void PrepTeamsForNextMatch(){ 
 
-		int tempInt = 0;
+		int targetIndexTeam1 = 0;
 		
 		if (Prime31.P31Prefs.hasKey ("selectedTeamNameTeam1")) {
 			
-			tempInt = Prime31.P31Prefs.getInt ("selectedTeamNameTeam1");
+			targetIndexTeam1 = Prime31.P31Prefs.getInt ("selectedTeamNameTeam1");
 			
 		} else {
 			// The upper bound is exclusive, so this picks from 0 to teams.Count - 1.
-			tempInt = UnityEngine.Random.Range (0, teams.Count);
+			targetIndexTeam1 = UnityEngine.Random.Range (0, teams.Count);
 		}
 		
-		SetTeam1ToIndex (tempInt);
+		SetTeam1ToIndex (targetIndexTeam1);
 		
 
         if (Blackbox.isInuseAsJoypadMode == false)

@@ -62,7 +62,7 @@ public class TitleIntroAnimController : MonoBehaviour
 		// Loading starts before the ad is fetched, so the next scene loads while the intro plays.
 		KickOffLoad();
 		
-		Heyzap.HZInterstitialAd.SetDisplayListener(heyzapStartupIntroInterstiialAdListener);
+		Heyzap.HZInterstitialAd.SetDisplayListener(heyzapStartupIntroInterstitialAdListener);
 		Heyzap.HZVideoAd.		SetDisplayListener(heyzapStartupIntroVideoAdListener);
 		
 		Heyzap.HZInterstitialAd.Fetch();
@@ -73,7 +73,7 @@ public class TitleIntroAnimController : MonoBehaviour
 	
 	//Heyzap Ad Nonsense:
 	
-	Heyzap.HZInterstitialAd.AdDisplayListener heyzapStartupIntroInterstiialAdListener = new Heyzap.HZInterstitialAd.AdDisplayListener(delegate(string adState, string adTag) {
+	Heyzap.HZInterstitialAd.AdDisplayListener heyzapStartupIntroInterstitialAdListener = new Heyzap.HZInterstitialAd.AdDisplayListener(delegate(string adState, string adTag) {
 		
         if (adState.Equals("show")){ 
 			

@@ -27,7 +27,7 @@ public class ShopTests {
 		Assert.Equal ("true", Get ("UnlockRewardEffects", "GameObject", "activeSelf"));
 
 		// chosen by its number: applied even though locked, and unlocked
-		Sceneries ("SetSceneryByBroductIdNum", "2");
+		Sceneries ("SetSceneryByProductIdNum", "2");
 		Assert.Equal ("true", Get ("ScenerySnow", "GameObject", "activeSelf"));
 		Assert.Equal ("true", Get ("SceneriesController", "SceneriesController", "areAllSceneriesUnlocked"));
 		Assert.Equal ("2", Sceneries ("GetChosenSceneryIdNum").Trim ());

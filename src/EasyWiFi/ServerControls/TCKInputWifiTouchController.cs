@@ -36,10 +36,10 @@ namespace EasyWiFi.ServerControls
         /// the current state, so an edge reads true from the Update that sees it until the next
         /// Update.
         /// </summary>
-        private bool prevPrameWasSprintBtnDown;
-        private bool prevPrameWasShootBtnDown;
-        private bool prevPrameWasPassBtnDown;
-        private bool prevPrameWasPauseBtnDown;
+        private bool prevFrameWasSprintBtnDown;
+        private bool prevFrameWasShootBtnDown;
+        private bool prevFrameWasPassBtnDown;
+        private bool prevFrameWasPauseBtnDown;
 
         private bool sprintBtnDown;
         private bool shootBtnDown;
@@ -150,7 +150,7 @@ namespace EasyWiFi.ServerControls
 
             if (buttonName == controlNameShoot)
             {
-                if (prevPrameWasShootBtnDown == false && shootBtnDown == true)
+                if (prevFrameWasShootBtnDown == false && shootBtnDown == true)
                 {
                     return true;
                 }
@@ -161,7 +161,7 @@ namespace EasyWiFi.ServerControls
             }
             else if (buttonName == controlNameSprint)
             {
-                if (prevPrameWasSprintBtnDown == false && sprintBtnDown == true)
+                if (prevFrameWasSprintBtnDown == false && sprintBtnDown == true)
                 {
                     return true;
                 }
@@ -172,7 +172,7 @@ namespace EasyWiFi.ServerControls
             }
             else if (buttonName == controlNamePause)
             {
-                if (prevPrameWasPauseBtnDown == false && pauseBtnDown == true)
+                if (prevFrameWasPauseBtnDown == false && pauseBtnDown == true)
                 {
                     return true;
                 }
@@ -183,7 +183,7 @@ namespace EasyWiFi.ServerControls
             }
             else if (buttonName == controlNamePass)
             {
-                if (prevPrameWasPassBtnDown == false && passBtnDown == true)
+                if (prevFrameWasPassBtnDown == false && passBtnDown == true)
                 {
                     return true;
                 }
@@ -260,7 +260,7 @@ namespace EasyWiFi.ServerControls
 
             if (buttonName == controlNameShoot)
             {
-                if (prevPrameWasShootBtnDown == true && shootBtnDown == false)
+                if (prevFrameWasShootBtnDown == true && shootBtnDown == false)
                 {
                     return true;
                 }
@@ -271,7 +271,7 @@ namespace EasyWiFi.ServerControls
             }
             else if (buttonName == controlNameSprint)
             {
-                if (prevPrameWasSprintBtnDown == true && sprintBtnDown == false)
+                if (prevFrameWasSprintBtnDown == true && sprintBtnDown == false)
                 {
                     return true;
                 }
@@ -282,7 +282,7 @@ namespace EasyWiFi.ServerControls
             }
             else if (buttonName == controlNamePause)
             {
-                if (prevPrameWasPauseBtnDown == true && pauseBtnDown == false)
+                if (prevFrameWasPauseBtnDown == true && pauseBtnDown == false)
                 {
                     return true;
                 }
@@ -293,7 +293,7 @@ namespace EasyWiFi.ServerControls
             }
             else if (buttonName == controlNamePass)
             {
-                if (prevPrameWasPassBtnDown == true && passBtnDown == false)
+                if (prevFrameWasPassBtnDown == true && passBtnDown == false)
                 {
                     return true;
                 }
@@ -385,18 +385,18 @@ namespace EasyWiFi.ServerControls
 		/// <param name="index">The index.</param>
 		public void mapDataStructureToActionButtonShoot(int index)
 		{
-            prevPrameWasShootBtnDown = shootBtnDown;
+            prevFrameWasShootBtnDown = shootBtnDown;
             shootBtnDown = buttonShoot[index].BUTTON_STATE_IS_PRESSED;
 		}
         public void mapDataStructureToActionButtonPause(int index)
 		{
-            prevPrameWasPauseBtnDown = pauseBtnDown;
+            prevFrameWasPauseBtnDown = pauseBtnDown;
             pauseBtnDown=buttonPause[index].BUTTON_STATE_IS_PRESSED;
 
 
             // Reacts to a fresh press at most once a second. For example, after a press accepted
             // at 10.2 s, the next one is accepted only after 11.2 s.
-            if (Time.realtimeSinceStartup > timeLastReactedToPauseButtonPress + 1 && prevPrameWasPauseBtnDown == false && pauseBtnDown == true) { timeLastReactedToPauseButtonPress = Time.realtimeSinceStartup;
+            if (Time.realtimeSinceStartup > timeLastReactedToPauseButtonPress + 1 && prevFrameWasPauseBtnDown == false && pauseBtnDown == true) { timeLastReactedToPauseButtonPress = Time.realtimeSinceStartup;
 
                 coreGame.menuControllerIngameUI.HandlePauseButtonPress(true);
 
@@ -408,7 +408,7 @@ namespace EasyWiFi.ServerControls
 		/// <param name="index">The index.</param>
 		public void mapDataStructureToActionButtonSprint(int index)
 		{
-            prevPrameWasSprintBtnDown = sprintBtnDown;
+            prevFrameWasSprintBtnDown = sprintBtnDown;
             sprintBtnDown=buttonSprint[index].BUTTON_STATE_IS_PRESSED;
 		}
 
@@ -419,7 +419,7 @@ namespace EasyWiFi.ServerControls
 		/// <param name="index">Index.</param>
 		public void mapDataStructureToActionButtonPass(int index)
 		{
-            prevPrameWasPassBtnDown = passBtnDown;
+            prevFrameWasPassBtnDown = passBtnDown;
             passBtnDown=buttonPass[index].BUTTON_STATE_IS_PRESSED;
 		}
 
