@@ -1,7 +1,7 @@
 using Xunit;
 using static Session;
 
-// Job 9: rock and meteor fouls (TriggerHandlerBumpyRock at 6 0 2, TriggerHandlerMeteor at -6 0 12)
+// Rock and meteor fouls (TriggerHandlerBumpyRock at 6 0 2, TriggerHandlerMeteor at -6 0 12)
 public class FoulTests {
 	const string player = "Player3";
 

@@ -2,7 +2,7 @@ using Prime31;
 using Xunit;
 using static Session;
 
-// Jobs 10 and 11: the team commands bubble (TeamCommandsUIController) and the HUDs
+// The team commands bubble (TeamCommandsUIController) and the HUDs
 public class HudTests {
 	const string ui = "TeamCommandsTeam1";
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Session;
 
-// Job 8: the goalkeepers (GoalKeeper, Area)
+// The goalkeepers (GoalKeeper, Area)
 public class KeeperTests {
 	const string keeper = "Keeper1";
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Session;
 
-// Job 15: SkinViaMeshColors, SpriteDepthFixer, SpriteRendererEnableShadows, SweatDropsBlinky,
+// SkinViaMeshColors, SpriteDepthFixer, SpriteRendererEnableShadows, SweatDropsBlinky,
 // SpriteProgressBarController and the footprints (SnowFootPrintsWorldyCup)
 public class LooksTests {
 	static Color32[] Colours () {

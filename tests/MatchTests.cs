@@ -3,7 +3,7 @@ using Prime31;
 using Xunit;
 using static Session;
 
-// Job 7: the match and the ball (Ball, CoreGame)
+// The match and the ball (Ball, CoreGame)
 public class MatchTests {
 	const string floorY = "0.2486359";
 

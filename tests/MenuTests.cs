@@ -3,7 +3,7 @@ using Prime31;
 using Xunit;
 using static Session;
 
-// Jobs 2 to 5: team selection, scenery selection, settings, the multiplayer instructions
+// Team selection, scenery selection, settings, the multiplayer instructions
 public class MenuTests {
 	const string marker = "SceneryMarker";
 

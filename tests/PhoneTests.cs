@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Session;
 
-// Job 6: phones as controllers (TCKInputWifiTouchController, StringServerBackchannelSendControllerId)
+// Phones as controllers (TCKInputWifiTouchController, StringServerBackchannelSendControllerId)
 public class PhoneTests {
 	const string pad = "Phone1 TCKInputWifiTouchController";
 

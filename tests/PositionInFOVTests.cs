@@ -2,8 +2,8 @@ using UnityEngine;
 using Xunit;
 using static Session;
 
-// Job 16: PositionInFOV (src/PositionInFOV.cs). The scene: FOVCamera at 0 0 -20 (60 degrees,
-// 1280x720) looking along z, FOVTarget at 3 1 0 with a unit cube mesh.
+// PositionInFOV (src/PositionInFOV.cs). The scene: FOVCamera at 0 0 -20 (60 degrees, 1280x720)
+// looking along z, FOVTarget at 3 1 0 with a unit cube mesh.
 public class PositionInFOVTests {
 	const string fov = "FOVPositioner PositionInFOV";
 	// the cube's half size 0.52 plus 10 % depth adjustment, over tan 30 degrees

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Session;
 
-// Job 17: UnityExtensions.Search, depth-first through a scene object's hierarchy
+// UnityExtensions.Search, depth-first through a scene object's hierarchy
 public class SearchTests {
 	[Fact]
 	public void SearchFindsByNameDepthFirstItselfFirst () {

@@ -3,7 +3,7 @@ using Prime31;
 using Xunit;
 using static Session;
 
-// Jobs 12 to 14: sceneries (SceneriesController), teams (TeamColorsStore), the shop (ExampleShopController)
+// Sceneries (SceneriesController), teams (TeamColorsStore), the shop (ExampleShopController)
 // Fields: 0 Classic Stadium, 1 Snow Field (locked, coins), 2 Night Match, 3 Moon Base (locked, coins)
 // Teams: 0 Brazil, 1 Germany, 2 Spain, 3 Argentina; by difficulty Argentina, Spain, Germany, Brazil
 public class ShopTests {

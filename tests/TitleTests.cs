@@ -3,7 +3,7 @@ using Prime31;
 using Xunit;
 using static Session;
 
-// Job 1: the title intro (TitleIntroAnimController, ScreenFader) and its hand-over to the game scene
+// The title intro (TitleIntroAnimController, ScreenFader) and its hand-over to the game scene
 public class TitleTests {
 	[Fact]
 	public void IntroPlaysItsEventsThenFadesIntoTheGame () {
